@@ -1,0 +1,70 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+using EvneDor;
+using EvneDor.Leaderboards.Friend;
+using EvneDor.UserAccount.Account;
+using EvneDor.UserAccount.Common.ObjectData;
+using EvneDor.Leaderboards.Friend.RunTime;
+using EvneDor.Localisation.Core;
+using EvneDor.Store.Core;
+using FullSerializer;
+using EvneDorTriggerResponse.MiderelTrollRace2.StoreItems;
+
+namespace EvneDor.MiderelTrollRace2.StoreItems {
+	public partial class CoinRewardPackage : StoreRewardPackage {
+
+		/// <summary>
+		/// Holds the plain count until Encrypt runs, and the encoded form after it.
+		/// </summary>
+		public int Coins;
+		int pKey;
+		
+		public CoinRewardPackage() {
+		}
+		
+        /// <summary>
+        /// Base runs first so this "$classname" wins. Coins is written as stored, encoded if
+        /// Encrypt has run.
+        /// </summary>
+        protected override void SerialiseMembers(Dictionary<string, object> json) {
+            base.SerialiseMembers(json);
+            json["$classname"] = "EvneDor.MiderelTrollRace2.StoreItems.CoinRewardPackage";
+			json["Coins"] = Coins;
+        }
+
+        public override void Deserialise(Dictionary<string, object> json) {
+			// Long is cast to int, so out-of-range values wrap.
+			Coins = (int)SafeDeserialisation.GetValueOrDefault<long>(json, "Coins");
+            base.Deserialise(json);
+		}
+        
+	}
+
+
+	public partial class CoinRewardPackage {		
+		
+		/// <summary>
+		/// Call once, after Coins holds the plain value: it draws a fresh key and re-stores Coins
+		/// encoded. Calling again would encode the already-encoded number.
+		/// </summary>
+		public override void Encrypt()
+		{
+			pKey = EvneDor.Store.Core.StoreDataEncrypter.RandomKey_Int();
+			decryptedCoins = Coins;
+		}
+	
+		/// <summary>
+		/// Reads and writes through the current key, so it is only meaningful after Encrypt.
+		/// </summary>
+		public int decryptedCoins {
+			get {
+				return EvneDor.Store.Core.StoreDataEncrypter.Decrypt(Coins, pKey);
+			}
+			set {
+				Coins = EvneDor.Store.Core.StoreDataEncrypter.Encrypt(value, pKey);
+			}
+		}
+	}
+
+}
