@@ -22,6 +22,9 @@ namespace EvneDor
 			get {
 				return _onAnonymousIdentifierChanged;
 			}
+			set {
+				_onAnonymousIdentifierChanged = value;
+			}
 		}
 
 

@@ -101,6 +101,7 @@ namespace EvneDor
 		public float RequestTimeout = -1;
 
         protected ConnectivityMonitor connectivityMonitor;
+        public ConnectivityMonitor Monitor { get { return connectivityMonitor; } }
         
         /// <summary>
         /// Required format for a callback fired before requests are sent.
@@ -133,12 +134,12 @@ namespace EvneDor
         /// Required format for every callback accepted for handling http errors.
         /// </summary>
         public delegate void HttpErrorCallbackDelegate(UnityEngine.WWW www);
-        private HttpErrorCallbackDelegate httpErrorCallback;
+        public HttpErrorCallbackDelegate httpErrorCallback;
 
         /// <summary>
         /// Required format for a callback that gets a request as its only parameter.
         /// </summary>
-		public Action<SelnoRelRequest> defaultSelnoRelErrorCallback {get{return _defaultSelnoRelErrorCallback;}}
+		public Action<SelnoRelRequest> defaultSelnoRelErrorCallback {get{return _defaultSelnoRelErrorCallback;}set{_defaultSelnoRelErrorCallback = value;}}
 		private Action<SelnoRelRequest> _defaultSelnoRelErrorCallback;
 
         /// <summary>
@@ -287,12 +288,11 @@ namespace EvneDor
                     // Body has the form {"r": [req1,req2,...]}; responses are matched back to
                     // requests by their position in "r".
                     requestStringBuilder.Append("{\"r\": [");
-                    foreach (SelnoRelRequest request in requests)
+                    for (int i = 0; i < requests.Length; i++)
                     {
-                        // The separator test uses reference equality, so if the same request
-                        // object appears twice, its later copies get no comma and the JSON is
-                        // malformed.
-                        if (request != requests[0])
+                        SelnoRelRequest request = requests[i];
+                        // Separated by position, so the same request object may appear twice.
+                        if (i > 0)
                         {
                             requestStringBuilder.Append(",");
                         }
@@ -315,15 +315,13 @@ namespace EvneDor
                     // Process
                     SelnoRelWWWSpool.SendRequest(endpoints, "/api", GenerateRequestBytes(requestStringBuilder.ToString()), headers, (UnityEngine.WWW www, bool timedOut) =>
                     {
-                        // A timeout returns early, so the response hook and HandleCallbacks never
-                        // run and no request callback fires.
+                        // A timeout goes on to the response hook and HandleCallbacks, as an HTTP
+                        // error does.
                         if(timedOut)
                         {
                             HandleTimeout(www, requests, options);
-                            return;
                         }
-
-                        if (string.IsNullOrEmpty(www.error))
+                        else if (string.IsNullOrEmpty(www.error))
                         {
                             HandleResponses(www, requests, options);
                         }
@@ -378,9 +376,9 @@ namespace EvneDor
 				{
 					continue;
 				}
-				// Both fields are null here when an HTTP error occurs without
-				// networkErrorAsSelnoRelError, or when the server returns fewer entries than were
-				// sent.
+				// Both fields are null here when an HTTP error or a timeout occurs without
+				// networkErrorAsSelnoRelError, when the server returns fewer entries than were
+				// sent, or when an entry names an unknown class.
 				if(requests[i].selnorelError == null && requests[i].selnorelResponse == null)
 				{
 					UnityEngine.Debug.LogWarning("[SelnoRel] SelnoRelResponse is empty and no SelnoRelError generated. Skipping callback.");
@@ -441,10 +439,11 @@ namespace EvneDor
                 SelnoRelResponse responseObject = (SelnoRelResponse)SelnoRelObjectCreator.CreateObject((string)response["$classname"]);
                 if (responseObject == null)
                 {
+                    // The request is left without a response, and the rest still match by position.
                     UnityEngine.Debug.LogError("[SelnoRel] Server Error: " + (string)response["$classname"] + " is not a valid return type.");
+                    i++;
+                    continue;
                 }
-                // When the class name is unknown, the null check above only logs, and this line
-                // then throws NullReferenceException.
                 responseObject.Deserialise(response);
 
                 if (responseObject is SelnoRelError)

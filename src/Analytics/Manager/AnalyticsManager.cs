@@ -90,8 +90,8 @@ namespace EvneDor.Analytics.Manager
 			SetUserID (lUserID);
 
 			// Minutes to milliseconds. For example, 30 minutes gives 1,800,000 ms. The product is
-			// an int, so it overflows above about 35,791 minutes.
-			m_SessionReuseWindow = lSessionReuseMinutes * 60 * 1000;
+			// a long, so long windows do not overflow.
+			m_SessionReuseWindow = (long)lSessionReuseMinutes * 60 * 1000;
 
 			// Pass this back to the instance
 			m_Instance._Init (lSelnoRelEndpoints);
