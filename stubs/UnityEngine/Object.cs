@@ -44,9 +44,9 @@ namespace UnityEngine
 				foreach (Component component in gameObject.m_Components.ToArray())
 					Destroy(component);
 			}
-			obj.m_Destroyed = true;
 			Component destroyed = obj as Component;
-			if (destroyed != null && Host.Components.Remove(destroyed))
+			obj.m_Destroyed = true;
+			if (Host.Components.Remove(destroyed))
 			{
 				destroyed.gameObject.m_Components.Remove(destroyed);
 				Host.SendMessage(destroyed, "OnDestroy");

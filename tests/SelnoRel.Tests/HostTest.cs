@@ -32,6 +32,7 @@ namespace SelnoRel.Tests
 		public void Dispose()
 		{
 			UnityEngine.Host.Quit();
+			AnonymousIdentifierManager.OnAnonymousIdentifierChanged = null;
 			m_Servers.ForEach(server => server.Dispose());
 			Directory.Delete(DataPath, true);
 		}
