@@ -100,9 +100,12 @@ namespace EvneDor
 				{
 					continue;
 				}
-				EvneDorSerialisable item = json.ContainsKey("$classname")
-					? SelnoRelObjectCreator.CreateObject(json.GetValueOrDefault<string>("$classname")) as EvneDorSerialisable
-					: Activator.CreateInstance(type) as EvneDorSerialisable;
+				if (json.ContainsKey("$classname"))
+				{
+					result[i] = EvneDorTools.ConvertObject(json);
+					continue;
+				}
+				EvneDorSerialisable item = Activator.CreateInstance(type) as EvneDorSerialisable;
 				if (item != null)
 				{
 					item.Deserialise(json);
