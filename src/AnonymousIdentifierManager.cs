@@ -97,6 +97,13 @@ namespace EvneDor
 							newIdentifierProcessComplete();
 					}
 					);
+				} else {
+					//No session to refresh, so report the change at once
+					if(OnAnonymousIdentifierChanged != null)
+						OnAnonymousIdentifierChanged();
+
+					if(newIdentifierProcessComplete != null)
+						newIdentifierProcessComplete();
 				}
 			} else {
 				//I dont think this will ever happen

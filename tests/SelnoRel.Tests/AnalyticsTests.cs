@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using EvneDor.Analytics.Events;
 using EvneDor.Analytics.Manager;
 using UnityEngine;
 using Xunit;
@@ -33,23 +34,26 @@ namespace SelnoRel.Tests
 		}
 
 		[Fact]
-		public void EventsGoOutInOneBatchOnceThereIsASession()
+		public void EventsAndAnEarlierRunsCacheGoOutInOneBatchOnceThereIsASession()
 		{
-			AnalyticsManager.AllowFileCache = false;
+			string cacheFile = Path.Combine(DataPath, "FuzzyAnalytics.log");
+			File.WriteAllLines(cacheFile, new[] { new EventLog("sess-0", 1, "earlier run").Serialise() });
 			Initialise(30);
 			AnalyticsManager.LogEvent("before the session");
-			PlayUntil(() => Sent("EventLog").Count == 1);
+			PlayUntil(() => Sent("EventLog").Count == 2);
+			Assert.False(File.Exists(cacheFile));
 			AnalyticsManager.LogEvent("level_start", new Dictionary<string, object> { ["level"] = 3 });
 			AnalyticsManager.LogEvent("level_end");
-			PlayUntil(() => Sent("EventLog").Count == 3);
+			PlayUntil(() => Sent("EventLog").Count == 4);
 
 			Dictionary<string, object> start = Assert.Single(Sent("SessionStartRequest"));
 			Assert.Equal(("1.0", "user-1", "LinuxPlayer"), (start["ClientVersion"], start["UserId"], start["ClientPlatform"]));
 			List<Dictionary<string, object>> events = Sent("EventLog");
 			Assert.Equal(("before the session", "FAS_NULL"), (events[0]["EventKey"], events[0]["SessionId"]));
-			Assert.Equal(("level_start", "sess-1", 3L), (events[1]["EventKey"], events[1]["SessionId"], ((Dictionary<string, object>)events[1]["Parameters"])["level"]));
-			Assert.True((long)events[1]["Timestamp"] >= (long)start["StartTime"]);
-			Assert.Equal(("level_end", "sess-1"), (events[2]["EventKey"], events[2]["SessionId"]));
+			Assert.Equal(("earlier run", "sess-0"), (events[1]["EventKey"], events[1]["SessionId"]));
+			Assert.Equal(("level_start", "sess-1", 3L), (events[2]["EventKey"], events[2]["SessionId"], ((Dictionary<string, object>)events[2]["Parameters"])["level"]));
+			Assert.True((long)events[2]["Timestamp"] >= (long)start["StartTime"]);
+			Assert.Equal(("level_end", "sess-1"), (events[3]["EventKey"], events[3]["SessionId"]));
 			Assert.Equal(3, m_Server.Log.FindAll(received => received.Path == "/api").Count);
 		}
 

@@ -109,6 +109,20 @@ namespace SelnoRel.Tests
 		}
 
 		[Fact]
+		public void ASocialLoginBeforeAnyAuthenticatedSelnoRelterCallsBackAtOnce()
+		{
+			ForgetAnonymousIdentifierInMemory();
+			List<string> events = new List<string>();
+			AnonymousIdentifierManager.OnAnonymousIdentifierChanged = () => events.Add("changed");
+
+			AnonymousIdentifierManager.OnSocialNetworkLogin("social-id", () => events.Add("complete"));
+
+			Assert.Null(ConnectivityMonitor.Primary);
+			Assert.Equal(new[] { "changed", "complete" }, events);
+			Assert.Equal("social-id", PlayerPrefs.GetString("AnonymousIdentifier", ""));
+		}
+
+		[Fact]
 		public void ASocialLogoutMakesANewProvisionalIdentifierAndRefreshesTheSession()
 		{
 			Application.internetReachability = NetworkReachability.NotReachable;

@@ -86,6 +86,7 @@ namespace SelnoRel.Tests
 			Assert.NotEqual(3, upgrade.Level);
 			Assert.NotEqual("hat", tag.Tag);
 			Assert.NotEqual(900, score.Score);
+			Assert.Equal(900, score.decryptedScore);
 		}
 
 		[Fact]

@@ -9,7 +9,7 @@ namespace EvneDor.Analytics.Manager
 {
 	/// <summary>
 	/// A singleton that queues analytics events. It sends them once online with a real session, and
-	/// otherwise appends them to a local file.
+	/// appends them to a local file while there is no network.
 	/// </summary>
 	public class AnalyticsManager : MonoBehaviour
 	{
@@ -214,8 +214,8 @@ namespace EvneDor.Analytics.Manager
 					// Can send it!
 					m_SelnoRel.Send(m_Pending.ToArray(), m_SelnoRelOptions);
 					m_Pending.Clear();
-				} else if(m_CachingAllowed) {
-					// If we can't send it, cache it
+				} else if(m_CachingAllowed && !lCurrentConnectionState) {
+					// With no network, cache it; online, events wait in the queue for the session id
 					using (StreamWriter file = File.AppendText(m_OfflineCacheFile)) {
 						for (int k = 0; k < m_Pending.Count;k++) {
 							file.WriteLine(m_Pending[k].Serialise());

@@ -54,8 +54,13 @@ namespace EvneDor.MiderelTrollRace2.StoreItems {
 			decryptedScore = Score;
 		}
 	
+		/// <summary>
+		/// Reads and writes through the current key, so it is only meaningful after Encrypt.
+		/// </summary>
 		public int decryptedScore {
-			
+			get {
+				return EvneDor.Store.Core.StoreDataEncrypter.Decrypt(Score, pKey);
+			}
 			set {
 				Score = EvneDor.Store.Core.StoreDataEncrypter.Encrypt(value, pKey);
 			}
