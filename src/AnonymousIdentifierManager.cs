@@ -66,8 +66,8 @@ namespace EvneDor
 		private static void GenerateNewAnonymousIdentifier(){
 			// 30 random bytes encode to 40 Base64 characters with no padding.
 			byte[] randomByteArray = new byte[30];
-			RNGCryptoServiceProvider rngProvider = new RNGCryptoServiceProvider ();
-			rngProvider.GetBytes (randomByteArray);
+			using (RNGCryptoServiceProvider rngProvider = new RNGCryptoServiceProvider ())
+				rngProvider.GetBytes (randomByteArray);
 			_anonymousIdentifier = Convert.ToBase64String(randomByteArray);
 
 

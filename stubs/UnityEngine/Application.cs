@@ -27,6 +27,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		private static string s_DataPath;
+		private static string s_PersistentDataPath;
 
 		public static RuntimePlatform platform
 		{
@@ -45,6 +46,15 @@ namespace UnityEngine
 				s_DataPath = value;
 				PlayerPrefs.s_Prefs = null;
 			}
+		}
+
+		/// <summary>
+		/// The writable folder for the game's own files: dataPath until the host sets another.
+		/// </summary>
+		public static string persistentDataPath
+		{
+			get { return s_PersistentDataPath ?? dataPath; }
+			set { s_PersistentDataPath = value; }
 		}
 
 		/// <summary>

@@ -15,6 +15,7 @@ namespace SelnoRel.Tests
 		public AnalyticsTests()
 		{
 			AnalyticsManager.AllowFileCache = true;
+			Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(DataPath, "persistent")).FullName;
 			m_Endpoint = StartServer(out m_Server, new Dictionary<string, object>
 			{
 				["EvneDor.Analytics.Events.SessionStartRequest"] = Answer("EvneDor.Analytics.Events.SessionIdResponse", "SessionId", "sess-1"),
@@ -36,7 +37,7 @@ namespace SelnoRel.Tests
 		[Fact]
 		public void EventsAndAnEarlierRunsCacheGoOutInOneBatchOnceThereIsASession()
 		{
-			string cacheFile = Path.Combine(DataPath, "FuzzyAnalytics.log");
+			string cacheFile = Path.Combine(Application.persistentDataPath, "FuzzyAnalytics.log");
 			File.WriteAllLines(cacheFile, new[] { new EventLog("sess-0", 1, "earlier run").Serialise() });
 			Initialise(30);
 			AnalyticsManager.LogEvent("before the session");
@@ -49,7 +50,7 @@ namespace SelnoRel.Tests
 			Dictionary<string, object> start = Assert.Single(Sent("SessionStartRequest"));
 			Assert.Equal(("1.0", "user-1", "LinuxPlayer"), (start["ClientVersion"], start["UserId"], start["ClientPlatform"]));
 			List<Dictionary<string, object>> events = Sent("EventLog");
-			Assert.Equal(("before the session", "FAS_NULL"), (events[0]["EventKey"], events[0]["SessionId"]));
+			Assert.Equal(("before the session", "sess-1"), (events[0]["EventKey"], events[0]["SessionId"]));
 			Assert.Equal(("earlier run", "sess-0"), (events[1]["EventKey"], events[1]["SessionId"]));
 			Assert.Equal(("level_start", "sess-1", 3L), (events[2]["EventKey"], events[2]["SessionId"], ((Dictionary<string, object>)events[2]["Parameters"])["level"]));
 			Assert.True((long)events[2]["Timestamp"] >= (long)start["StartTime"]);
@@ -60,7 +61,7 @@ namespace SelnoRel.Tests
 		[Fact]
 		public void OfflineEventsAreCachedInAFileAndSentWhenTheNetworkIsBack()
 		{
-			string cacheFile = Path.Combine(DataPath, "FuzzyAnalytics.log");
+			string cacheFile = Path.Combine(Application.persistentDataPath, "FuzzyAnalytics.log");
 			Application.internetReachability = NetworkReachability.NotReachable;
 			Initialise(30);
 			AnalyticsManager.LogEvent("offline", new Dictionary<string, object> { ["coins"] = 5 });
@@ -87,8 +88,10 @@ namespace SelnoRel.Tests
 		{
 			AnalyticsManager.AllowFileCache = false;
 			Initialise(0);
+			UnityEngine.Host.SendApplicationPause(false);
 			AnalyticsManager.LogEvent("session is there");
 			PlayUntil(() => Sent("EventLog").Count == 1);
+			Assert.Single(Sent("SessionStartRequest"));
 
 			UnityEngine.Host.SendApplicationPause(true);
 			UnityEngine.Host.SendApplicationPause(false);

@@ -103,7 +103,8 @@ namespace EvneDor.Analytics.Manager
 		private void _Init( string[] lSelnoRelEndpoints ){
 			// A second Initialise replaces the queue and drops any events not yet sent.
 			m_Pending = new List<EventLog> ();
-			m_OfflineCacheFile = Path.Combine (Application.dataPath, "FuzzyAnalytics.log");
+			// The app's own folder is read-only on devices, so the cache goes in the writable one.
+			m_OfflineCacheFile = Path.Combine (Application.persistentDataPath, "FuzzyAnalytics.log");
 			// Starting as offline makes the first Update that sees a network run _OnConnectionUp
 			// and reload the file cache.
 			m_PrevConnectionState = false;
@@ -177,7 +178,7 @@ namespace EvneDor.Analytics.Manager
 
 		/// <summary>
 		/// Events get the session id current at the time they are logged. Events logged while the
-		/// id is "FAS_NULL" keep that id even after they are sent.
+		/// id is "FAS_NULL" get the real id when they are sent.
 		/// </summary>
 		public static void LogEvent(string lEventKey, Dictionary<string,object> lParameters = null) {
 
@@ -211,6 +212,10 @@ namespace EvneDor.Analytics.Manager
 			if (m_Pending != null && m_Pending.Count > 0) {
 				// Sending waits both for reachability and for the server's session id.
 				if (lCurrentConnectionState && !m_SessionId.Equals(NULL_SESSION_ID)) {
+					for (int k = 0; k < m_Pending.Count;k++) {
+						if (m_Pending[k].SessionId == NULL_SESSION_ID)
+							m_Pending[k].SessionId = m_SessionId;
+					}
 					// Can send it!
 					m_SelnoRel.Send(m_Pending.ToArray(), m_SelnoRelOptions);
 					m_Pending.Clear();
@@ -235,8 +240,9 @@ namespace EvneDor.Analytics.Manager
 				// Okay the editor is over, do we need to open a new session?
 				long lNow = _GetNowTimestamp ();
 				// For example, with a 30 minute window a resume 10 minutes after the pause keeps
-				// the session, and a resume after 31 minutes starts a new one.
-				if ((lNow - m_SessionEndTimestamp) < m_SessionReuseWindow) {
+				// the session, and a resume after 31 minutes starts a new one. The engine's call at
+				// start, before any pause, keeps the session that Initialise started.
+				if (m_SessionEndTimestamp == 0 || (lNow - m_SessionEndTimestamp) < m_SessionReuseWindow) {
 					_Log ("Session has not expired, we can re-use this session.");
 				} else {
 					// Need to create a new session!
