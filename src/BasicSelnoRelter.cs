@@ -64,7 +64,7 @@ namespace EvneDor
                     // Until this callback runs, RequiredClientVersion stays null; callers cannot
                     // tell "not fetched yet" from a missing value.
                     requiredClientVersion = www.text;
-                    UnityEngine.Debug.Log("[SelnoRel] Minimum Client Version for platform '" + ClientPlatform + "' is " + (string)requiredClientVersion);    
+                    UnityEngine.Debug.Log("[SelnoRel] Minimum Client Version for platform '" + ClientPlatform + "' is " + requiredClientVersion);    
                 }
                 else
                 {

@@ -191,10 +191,9 @@ namespace EvneDor.Analytics.Manager
 		}
 
 		private static long _GetNowTimestamp() {
-			System.DateTime currentTime = System.DateTime.Now;
 			// The local time is converted to UTC and measured from a midnight epoch. The result is
 			// milliseconds since the Unix epoch.
-			return ((long)(currentTime.ToUniversalTime().Subtract(Epoch)).TotalMilliseconds);
+			return (long)DateTime.Now.ToUniversalTime().Subtract(Epoch).TotalMilliseconds;
 		}
 
 		private void Update(){

@@ -21,8 +21,7 @@ namespace EvneDor.Store.Client
         public override void Deserialise(Dictionary<string , object> json)
         {
             Items = EvneDorTools.ConvertDictionary(SafeDeserialisation.GetValueOrDefault<Dictionary<string , object>>(json, "Items"));
-            object[] tmpPricesObjects = SelnoRelFullSerialiserBridge.Deserialise(typeof(EvneDorSerialisable), SafeDeserialisation.GetValueOrDefault<List<object>>(json, "Prices"));
-            Prices = EvneDorTools.ConvertArray<EvneDorSerialisable>(tmpPricesObjects);
+            Prices = EvneDorTools.ConvertArray<EvneDorSerialisable>(SelnoRelFullSerialiserBridge.Deserialise(typeof(EvneDorSerialisable), SafeDeserialisation.GetValueOrDefault<List<object>>(json, "Prices")));
             base.Deserialise(json);
         }
     }

@@ -29,7 +29,7 @@ namespace EvneDor.Store.Core
             {
                 // The key repeats cyclically. With key "ab", character 2 of the value is XORed
                 // with 'a'.
-                result[i] = (char)(lValue[i] ^ (int)lKey[i % keyLength]);
+                result[i] = (char)(lValue[i] ^ lKey[i % keyLength]);
             }
             return new string(result);
         }

@@ -25,8 +25,7 @@ namespace EvneDor.Store.Core
         {
             StoreFrontId = (int)SafeDeserialisation.GetValueOrDefault<long>(json, "StoreFrontId");
             Name = SafeDeserialisation.GetValueOrDefault<string>(json, "Name");
-            object[] tmpItemsObjects = SelnoRelFullSerialiserBridge.Deserialise(typeof(StoreItem), SafeDeserialisation.GetValueOrDefault<List<object>>(json, "Items"));
-            Items = EvneDorTools.ConvertArray<StoreItem>(tmpItemsObjects);
+            Items = EvneDorTools.ConvertArray<StoreItem>(SelnoRelFullSerialiserBridge.Deserialise(typeof(StoreItem), SafeDeserialisation.GetValueOrDefault<List<object>>(json, "Items")));
             MetaTag = SafeDeserialisation.GetValueOrDefault<string>(json, "MetaTag");
             base.Deserialise(json);
         }
@@ -34,12 +33,10 @@ namespace EvneDor.Store.Core
         {
             if (Items != null && Items.Length > 0)
             {
-                var tmpItems = Items;
-                for (int i = 0; i < tmpItems.Length; i++)
+                for (int i = 0; i < Items.Length; i++)
                 {
-                    var item = tmpItems[i];
                     // A null element in Items would throw here.
-                    item.Encrypt();
+                    Items[i].Encrypt();
                 }
             }
         }
