@@ -99,9 +99,9 @@ namespace EvneDor.AdPriority.AdPriority
 			// Parse JSON in additionalMisc
 			Dictionary<string, object> jsonPayload = EvneDor.MiniJSON.Json.Deserialize(this.additionalMisc) as Dictionary<string, object>;
 				if (jsonPayload != null && jsonPayload.ContainsKey("PluginTags")) {
-					Dictionary<string, object> lAdMobTags = jsonPayload["PluginTags"] as Dictionary<string, object>;
+					Dictionary<string, object> lPluginTags = jsonPayload["PluginTags"] as Dictionary<string, object>;
 					Dictionary<string, string> tags = new Dictionary<string, string>();
-					foreach(var kvp in lAdMobTags) {
+					foreach(var kvp in lPluginTags) {
 						// A tag value that is not a string is stored as null, and a duplicate key
 						// makes Add throw.
 						tags.Add(kvp.Key, kvp.Value as string);

@@ -180,14 +180,14 @@ namespace EvneDor.StaticDataAPI.SelnoRelStaticDataCache
 			m_SelnoRelter.Send(req, new BasicSelnoRelter.Options(){ networkErrorAsSelnoRelError = true});
 			// The completion callback is assigned after Send and is read only once the request
 			// completes.
-			req.selnorelRequestCompleteCallback = (req2) => {
-				if(req2.selnorelError != null)
+			req.selnorelRequestCompleteCallback = (completedRequest) => {
+				if(completedRequest.selnorelError != null)
 				{
-					callback(req2.selnorelError, 0);
+					callback(completedRequest.selnorelError, 0);
 				}
 				else
 				{
-					var timeStampResponse = req2.selnorelResponse as GetStaticDataTimeStampResponse;
+					var timeStampResponse = completedRequest.selnorelResponse as GetStaticDataTimeStampResponse;
 					// A variation mismatch only logs a warning. The timestamp is still used, so
 					// server data from another variation can replace the cache.
 					if(timeStampResponse.VariationName != m_KnownVariationName)
@@ -203,14 +203,14 @@ namespace EvneDor.StaticDataAPI.SelnoRelStaticDataCache
 		{
 			var req = new GetStaticDataRequest() { DocumentName = m_StaticDataDocumentName };
 			m_SelnoRelter.Send(req, new BasicSelnoRelter.Options(){ networkErrorAsSelnoRelError = true});
-			req.selnorelRequestCompleteCallback = (req2) => {
-				if(req2.selnorelError != null)
+			req.selnorelRequestCompleteCallback = (completedRequest) => {
+				if(completedRequest.selnorelError != null)
 				{
-					callback(req2.selnorelError, null);
+					callback(completedRequest.selnorelError, null);
 				}
 				else
 				{
-					var staticDataResponse = req2.selnorelResponse as GetStaticDataResponse;
+					var staticDataResponse = completedRequest.selnorelResponse as GetStaticDataResponse;
 					// Same rule as the timestamp request: a mismatched variation is logged and the
 					// response is still accepted and cached.
 					if(staticDataResponse.VariationName != m_KnownVariationName)

@@ -63,9 +63,9 @@ namespace EvneDor.Store.Core
             }
             if (CostsAlt != null && CostsAlt.Length > 0)
             {
-                foreach (StoreCostPackage package2 in CostsAlt)
+                foreach (StoreCostPackage package in CostsAlt)
                 {
-                    package2.Encrypt();
+                    package.Encrypt();
                 }
             }
             if (Rewards != null && Rewards.Length > 0)
